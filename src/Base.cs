@@ -81,10 +81,10 @@ public class Base : MonoBehaviour {
     {
         switch(GameInfo.gameMode)
         {
-            case GameInfo.GameMode.Default:
+            case GameInfo.GameMode.Base:
                 break;
             default:
-                // In every mode except Default the base is hidden and stops colliding, though the
+                // In every mode except Base the base is hidden and stops colliding, though the
                 // object stays active.
                 GetComponent<MeshRenderer>().enabled = false;
                 GetComponent<Collider>().enabled = false;

@@ -345,7 +345,7 @@ public class PlayerController : MonoBehaviour {
               attentioneffect.Play();
               PlaySound(crumballGrabSounds.GetRandom());
             } else {                                                        // PICKUP NORMAL
-              if (GameInfo.gameMode == GameInfo.GameMode.Collection) {
+              if (GameInfo.gameMode == GameInfo.GameMode.Base) {
                 addCollectibles(1);
                 Destroy(other.gameObject);
               } else {

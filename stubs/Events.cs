@@ -1,0 +1,36 @@
+// Stand-in for UnityEngine.Events: events that call their listeners in the order they were added.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> listeners = new();
+
+        public void AddListener(UnityAction call) => listeners.Add(call);
+        public void Invoke()
+        {
+            foreach (var call in listeners.ToArray())
+            {
+                call();
+            }
+        }
+    }
+
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new();
+
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void Invoke(T0 arg0)
+        {
+            foreach (var call in listeners.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
+}
