@@ -36,6 +36,9 @@ static class Scene
     // The screen printed by the last "wait".
     public static string Run(params string[] commands) => commands.Select(Commands.Run).LastOrDefault(s => s != null);
 
+    // Whether the camera turns away from its rest rotation within the next frames.
+    public static bool CameraShakes() => Enumerable.Range(0, 10).Any(_ => !Run("wait 0.02").Contains("rotation (50.00, 0.00, 0.00)"));
+
     public static PlayerController Player(int n) => Object.FindObjectsOfType<PlayerController>().Single(p => p.infos.name == "Player" + n);
 
     public static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().Single(c => c.name == name);
