@@ -223,7 +223,7 @@ public static class Level
         collectible.tag = "Collectible";
         Add<BoxCollider>(collectible, "size", Vector3.one * 0.5f);
         Add<Rigidbody>(collectible);
-        Add<Collectible>(collectible);
+        Add<Collectible>(collectible, "cooldown", 1f);
         Mesh(Create("CollectibleGraphics", collectible.transform), "Collectible");
         return collectible;
     }

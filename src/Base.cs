@@ -40,8 +40,13 @@ public class Base : MonoBehaviour {
 
     void Update()
     {
-        // Only TimeAttack counts down; once gameOver is set no further winner is selected.
-        if (!GameInfo.gameOver && GameInfo.gameMode == GameInfo.GameMode.TimeAttack)
+        // Every round starts from timePerRound. Only TimeAttack counts down, and only while a round
+        // runs; once gameOver is set no further winner is selected.
+        if (GameInfo.gameOver)
+        {
+            GameInfo.timeLeft = timePerRound;
+        }
+        else if (GameInfo.gameMode == GameInfo.GameMode.TimeAttack)
         {
             if (GameInfo.timeLeft > 0f)
             {

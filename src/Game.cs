@@ -438,6 +438,7 @@ public class Game : MonoBehaviour
 
         endScreen.Hide();
 
+        GameInfo.gameOver = true;
         Time.timeScale = 1;
         isPaused = false;
         isStarted = false;

@@ -6,7 +6,7 @@ using System;
 public static class GameInfo
 {
     public static int players;
-    public static bool gameOver;
+    public static bool gameOver = true;
     public static bool buttonToPickUp;
     public static bool throwMeansStun;
 
@@ -32,7 +32,7 @@ public static class GameInfo
     public enum GameMode { Base, DerModus, TimeAttack }
     public static GameMode gameMode;
     /// <summary>
-    /// Set elsewhere; not read by the code shown.
+    /// Counted down by the Base in TimeAttack and shown by the IngameHUD.
     /// </summary>
     public static float timeLeft;
 

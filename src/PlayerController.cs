@@ -312,6 +312,8 @@ public class PlayerController : MonoBehaviour {
             GetComponent<Animation>().Stop("Armature|Jump");
           } else if (Input.GetButtonDown(tackleButton)) {
             Dash();
+          } else if (Input.GetButtonDown(throwButton)) {
+            throwCollectible();
           }
         }
       }

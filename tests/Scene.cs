@@ -10,7 +10,7 @@ static class Scene
 {
     static readonly string prefs = Path.Combine(Path.GetTempPath(), "scene-tests-playerprefs.txt");
 
-    // A new start: the game's static settings as in a new process; keepPrefs keeps the last start's saved choices.
+    // A new start: no round running, as in a new process; keepPrefs keeps the last start's saved choices.
     public static string Load(bool keepPrefs = false, params string[] baseFields)
     {
         PlayerPrefs.path = prefs;
@@ -18,7 +18,7 @@ static class Scene
         {
             File.Delete(prefs);
         }
-        typeof(GameInfo).TypeInitializer.Invoke(null, null);
+        GameInfo.gameOver = true;
         Level.Load(baseFields);
         return Run("wait 0.02");
     }
