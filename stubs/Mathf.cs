@@ -26,6 +26,9 @@ namespace UnityEngine
         // Gradient noise in 0..1, smooth in both coordinates.
         public static float PerlinNoise(float x, float y)
         {
+            // Sampled off the lattice, where gradient noise is always 0.5.
+            x += 0.37f;
+            y += 0.37f;
             int xi = (int)MathF.Floor(x), yi = (int)MathF.Floor(y);
             float dx = x - xi, dy = y - yi, u = Fade(dx), v = Fade(dy);
             float bottom = Lerp(Gradient(xi, yi, dx, dy), Gradient(xi + 1, yi, dx - 1, dy), u);

@@ -38,7 +38,7 @@ public class PlayTests
 
         string hit = Scene.Run("press Tackle0", "axis Horizontal1 -1", "wait 0.3");
         Assert.Contains("GotHitEffect", hit);
-        Assert.Contains("GotHit", hit.Split('\n').Single(l => l.StartsWith("heard")));
+        Assert.Contains("GotHit", Scene.Heard(hit));
         Assert.False(Crumball.isCarried);
         Assert.True(Scene.CameraShakes());
 

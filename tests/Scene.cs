@@ -36,6 +36,8 @@ static class Scene
     // The screen printed by the last "wait".
     public static string Run(params string[] commands) => commands.Select(Commands.Run).LastOrDefault(s => s != null);
 
+    public static string Heard(string screen) => screen.Split('\n').Single(l => l.StartsWith("heard"));
+
     // Whether the camera turns away from its rest rotation within the next frames.
     public static bool CameraShakes() => Enumerable.Range(0, 10).Any(_ => !Run("wait 0.02").Contains("rotation (50.00, 0.00, 0.00)"));
 
