@@ -30,7 +30,7 @@ public static class Level
         Add<BoxCollider>(baseObject, "isTrigger", true, "center", Vector3.up, "size", new Vector3(3, 2, 3));
         Mesh(baseObject, "Base");
         var rules = Add<Base>(baseObject);
-        SetFields(rules, baseFields);
+        SetRules(rules, baseFields);
         foreach (var position in new[] { new Vector3(-8, 0.25f, -8), new Vector3(8, 0.25f, -8), new Vector3(0, 0.25f, -9) })
         {
             Collectible().transform.position = position;
@@ -269,7 +269,7 @@ public static class Level
     static FieldInfo Field(Type type, string name) =>
         type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? Field(type.BaseType, name);
 
-    static void SetFields(Base rules, string[] fields)
+    static void SetRules(Base rules, string[] fields)
     {
         foreach (var pair in fields.Select(f => f.Split('=', 2)))
         {

@@ -1,7 +1,6 @@
 // The start: loads the level, shows its first frame, then runs one command a line from standard input.
 using System;
 using System.Globalization;
-using UnityEngine;
 
 CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 Level.Load(args);
