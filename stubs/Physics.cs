@@ -62,18 +62,20 @@ namespace UnityEngine
         {
             if (ignore)
             {
-                ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+                ignoredLayers.Add(LayerPair(layer1, layer2));
             }
             else
             {
-                ignoredLayers.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+                ignoredLayers.Remove(LayerPair(layer1, layer2));
             }
         }
+
+        static (int, int) LayerPair(int layer1, int layer2) => (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
 
         // Colliders of one body don't meet each other.
         static bool Meet(Collider a, Collider b) =>
             a.attachedRigidbody != b.attachedRigidbody && Live(a) && Live(b)
-            && !ignoredLayers.Contains((Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)));
+            && !ignoredLayers.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer));
 
         static bool Live(Collider c) => c.enabled && c.gameObject.activeInHierarchy;
         static bool Solid(Collider c) => !c.isTrigger;
