@@ -129,9 +129,10 @@ namespace UnityEngine
             {
                 return;
             }
+            // An Awake that deactivates an object keeps the rest of its scripts asleep.
             foreach (var g in Tree(gameObject).ToList())
             {
-                foreach (var script in g.components.OfType<MonoBehaviour>().ToArray().Where(s => g.activeInHierarchy))
+                foreach (var script in g.components.OfType<MonoBehaviour>().ToArray().TakeWhile(_ => g.activeInHierarchy))
                 {
                     Wake(script);
                 }

@@ -28,7 +28,7 @@ public class CameraAndEffectsTests
         Scene.Start(1, 4);
         Scene.Run("axis Horizontal0 -1", "wait 1", "axis Horizontal0 0", "wait 2");
         var framed = Object.FindObjectsOfType<PlayerController>().Select(p => p.transform)
-            .Append(Object.FindObjectsOfType<DerCollectible>().Single().transform);
+            .Append(Scene.Crumball.transform);
         Assert.All(framed, t => Assert.True(InFrame(t)));
         Scene.Run("axis Horizontal0 -1", "wait 1.9");
         Assert.True(InFrame(Object.FindObjectsOfType<AutoDestroy>().Single(e => e.name == "DisappearEffect(Clone)").transform));

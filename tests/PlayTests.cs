@@ -4,7 +4,6 @@ using Xunit;
 
 public class PlayTests
 {
-    static DerCollectible Crumball => Object.FindObjectsOfType<DerCollectible>().Single();
 
     [Fact]
     public void PlayersMoveAlongTheCamerasRightFasterWithScoreAndJumpOnlyFromTheGround()
@@ -32,19 +31,19 @@ public class PlayTests
     {
         Scene.Start(1, 2);
         var other = Scene.Player(2).transform;
-        Crumball.transform.position = other.position;
+        Scene.Crumball.transform.position = other.position;
         Scene.Run("axis Horizontal0 1", "wait 1", "axis Horizontal0 0");
-        Assert.True(Crumball.isCarried);
+        Assert.True(Scene.Crumball.isCarried);
 
         string hit = Scene.Run("press Tackle0", "axis Horizontal1 -1", "wait 0.3");
         Assert.Contains("GotHitEffect", hit);
         Assert.Contains("GotHit", Scene.Heard(hit));
-        Assert.False(Crumball.isCarried);
+        Assert.False(Scene.Crumball.isCarried);
         Assert.True(Scene.CameraShakes());
 
         Scene.Run("wait 1.2");
         Assert.True(other.position.x > 5);
-        Assert.True(Mathf.Abs(Crumball.transform.position.z + 4) > 2);
+        Assert.True(Mathf.Abs(Scene.Crumball.transform.position.z + 4) > 2);
     }
 
     [Fact]
@@ -53,22 +52,22 @@ public class PlayTests
         Scene.Start(1, 2);
         var dasher = Scene.Player(1);
         var other = Scene.Player(2);
-        Crumball.transform.position = dasher.transform.position;
+        Scene.Crumball.transform.position = dasher.transform.position;
         Assert.DoesNotContain("Dash", Scene.Run("wait 0.1", "press Tackle0", "wait 0.1"));
 
         dasher.loseDerCollectible();
         Assert.Contains("Dash", Scene.Run("wait 0.1", "press Tackle0", "wait 0.6"));
         Assert.DoesNotContain("Dash", Scene.Run("press Tackle0", "wait 0.1"));
 
-        Crumball.transform.position = other.transform.position;
+        Scene.Crumball.transform.position = other.transform.position;
         Scene.Run("wait 0.1");
         dasher.HitOtherPlayer(other);
-        Crumball.transform.position = dasher.transform.position;
-        Crumball.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Scene.Crumball.transform.position = dasher.transform.position;
+        Scene.Crumball.GetComponent<Rigidbody>().velocity = Vector3.zero;
         Scene.Run("wait 0.5");
-        Assert.False(Crumball.isCarried);
+        Assert.False(Scene.Crumball.isCarried);
         Scene.Run("wait 0.6");
-        Assert.True(Crumball.isCarried);
+        Assert.True(Scene.Crumball.isCarried);
     }
 
     [Fact]
@@ -78,7 +77,7 @@ public class PlayTests
         string grabbed = Scene.Run("axis Horizontal0 1", "axis Vertical0 1", "wait 0.9", "axis Horizontal0 0", "axis Vertical0 0", "wait 0.02");
         Assert.Contains("Player1Crumball", grabbed);
         Assert.Contains("CrumballCarried", grabbed);
-        Assert.Equal(Scene.Player(1).transform.position + new Vector3(0, 1.2f, 0), Crumball.transform.position);
+        Assert.Equal(Scene.Player(1).transform.position + new Vector3(0, 1.2f, 0), Scene.Crumball.transform.position);
 
         string carried = Scene.Run("wait 2");
         Assert.Matches("Score1: \"Player 1: (2[5-9]|3[0-7])%\"", carried);
@@ -90,25 +89,25 @@ public class PlayTests
         Assert.DoesNotContain("CrumballGraphics", consumed);
 
         Assert.Contains("CrumballGraphics", Scene.Run("wait 3"));
-        Assert.Contains(Crumball.transform.position, Spawns());
+        Assert.Contains(Scene.Crumball.transform.position, Spawns());
     }
 
     [Fact]
     public void AFallIntoTheKillzoneDropsWhatIsCarriedAtTheLastSafePositionAndRespawnsThePlayer()
     {
         Scene.Start(1);
-        Crumball.transform.position = Scene.Player(1).transform.position;
+        Scene.Crumball.transform.position = Scene.Player(1).transform.position;
         Scene.Run("wait 0.1", "press Jump0", "wait 1");
         string fallen = Scene.Run("axis Horizontal0 -1", "wait 2.5", "axis Horizontal0 0");
         Assert.DoesNotContain("Body", fallen);
         Assert.Contains("DisappearEffect", fallen);
         Assert.True(Scene.CameraShakes());
-        Assert.False(Crumball.isCarried);
-        Assert.Equal(new Vector3(-4, 0.3f, -4), Crumball.transform.position);
+        Assert.False(Scene.Crumball.isCarried);
+        Assert.Equal(new Vector3(-4, 0.3f, -4), Scene.Crumball.transform.position);
 
-        Crumball.transform.position = new Vector3(0, -5, 0);
+        Scene.Crumball.transform.position = new Vector3(0, -5, 0);
         Scene.Run("wait 0.02");
-        Assert.Contains(Crumball.transform.position, Spawns());
+        Assert.Contains(Scene.Crumball.transform.position, Spawns());
 
         Assert.Contains("Body (-4.00, 0.50, -4.00) Player1", Scene.Run("wait 2"));
     }

@@ -4,7 +4,6 @@ using Xunit;
 
 public class RoundTests
 {
-    static DerCollectible Crumball => Object.FindObjectsOfType<DerCollectible>().Single();
     static Collectible ACollectible => Object.FindObjectsOfType<Collectible>().First(c => !(c is DerCollectible));
 
     [Fact]
@@ -75,7 +74,7 @@ public class RoundTests
     public void ReachingThePointsToWinShowsTheWinnerTheRankingAndPlaysTheWinnersSound()
     {
         Scene.Start(new[] { "collectiblesToWin=1" }, 1, 3);
-        Crumball.transform.position = Scene.Player(3).transform.position;
+        Scene.Crumball.transform.position = Scene.Player(3).transform.position;
         string end = Scene.Run("wait 1.2");
         Assert.Contains("Winner: \"Player 3 wins!\"", end);
         Assert.Contains("Rank1: image Player3Rank\nRank2: image Player1Rank\nRank3: image Player2Rank\nRank4: image Player4Rank", end);

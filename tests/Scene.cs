@@ -43,5 +43,7 @@ static class Scene
 
     public static PlayerController Player(int n) => Object.FindObjectsOfType<PlayerController>().Single(p => p.infos.name == "Player" + n);
 
+    public static DerCollectible Crumball => Object.FindObjectsOfType<DerCollectible>().Single();
+
     public static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().Single(c => c.name == name);
 }
