@@ -41,6 +41,8 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            // What a click destroyed between frames is gone before this frame's messages and physics.
+            Sweep();
             Time.Advance();
             if (Time.timeScale > 0)
             {
@@ -52,6 +54,11 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             Coroutines.Tick(true);
             Input.EndFrame();
+            Sweep();
+        }
+
+        static void Sweep()
+        {
             foreach (var gameObject in doomed.Where(g => !g.destroyed).ToArray())
             {
                 Deactivate(gameObject);

@@ -136,11 +136,14 @@ public class RoundTests
     public void RematchRestartsWithTheSamePlayersAndMenuGoesBackToTheMainMenu()
     {
         Scene.Start(new[] { "collectiblesToWin=1" }, 1, 3);
+        // The winner ends the round on the crumball's first spawn point.
+        Scene.Player(1).transform.position = new Vector3(0, 0.5f, 0);
         Scene.Player(1).addStoredCollectibles(1);
         string rematch = Scene.Run("wait 0.1", "click Rematch", "wait 1");
         Assert.Contains("Points", rematch);
         Assert.Contains("Score1: \"Player 1: 0%\"", rematch);
         Assert.Contains("Score3: \"Player 3: 0%\"", rematch);
+        Assert.Contains("CrumballGraphics (0.00, 0.30, 0.00) Crumball", rematch);
         Assert.DoesNotContain("Winner", rematch);
 
         Scene.Run("wait 3");
