@@ -39,8 +39,6 @@ public class CameraPositionInterpolator : MonoBehaviour {
 		if(currentShakeIntensity < targetShakeIntensity) {
 			float changeOverFrame = Time.unscaledDeltaTime * shakeIntensityAcceleration;
 			if(currentShakeIntensity + changeOverFrame >= targetShakeIntensity) {
-				currentShakeIntensity = targetShakeIntensity;
-
 				changeOverFrame -= targetShakeIntensity - currentShakeIntensity;
 				changeOverFrame /= shakeIntensityAcceleration;
 				changeOverFrame *= shakeIntensityDecceleration;

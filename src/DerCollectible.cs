@@ -66,7 +66,7 @@ public class DerCollectible : Collectible
     [SerializeField]
     [Tooltip("The duration the crumball is not collectable after it got dropped due to a successfull dash.")]
     float grabAfterDashDelay = 1;
-    float lastDashHit = -1;
+    static float lastDashHit = -1;
 
     [Tooltip("Determines the directional (x and z) force of the crumball after it got dropped due to a dash.")]
     [SerializeField]
@@ -120,7 +120,8 @@ public class DerCollectible : Collectible
         }
 
         // While the dash grace period runs, crumball and player layers ignore each other so the
-        // dashing player can't re-grab it at once. After it expires this re-enables collision
+        // dashing player can't re-grab it at once. The layers are shared by every crumball, so the
+        // last dash drop of any of them times it. After it expires this re-enables collision
         // every frame, globally for both layers; a grabAfterDashDelay of -1 disables the
         // re-enable.
         if (grabAfterDashDelay != -1 && Time.time > lastDashHit + grabAfterDashDelay)

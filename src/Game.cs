@@ -252,7 +252,7 @@ public class Game : MonoBehaviour
                         playerController.LookAt(crumballSpawnPositions[0].position);
                     }
 
-                    playerController.Initialize(this, playerIndex, infos, ingameHUD.GetScoreText(playerIndex), cameraZoomController.GetComponent<Camera>(), cameraZoomController.GetComponent<ShakeController>());
+                    playerController.Initialize(this, playerIndex, infos, ingameHUD.GetScoreText(playerIndex), cameraZoomController != null ? cameraZoomController.GetComponent<Camera>() : null, cameraZoomController != null ? cameraZoomController.GetComponent<ShakeController>() : null);
 
                     if (cameraZoomController != null)
                     {
@@ -297,7 +297,10 @@ public class Game : MonoBehaviour
                     return crumballSpawnPositions.GetRandom().position;
                 };
 
-                cameraZoomController.RegisterObject(currentCrumball.transform);
+                if (cameraZoomController != null)
+                {
+                    cameraZoomController.RegisterObject(currentCrumball.transform);
+                }
             }
         }
         else
@@ -307,7 +310,10 @@ public class Game : MonoBehaviour
 
         ingameHUD.Show(activePlayerIndices);
 
-        cameraZoomController.ResetPosition();
+        if (cameraZoomController != null)
+        {
+            cameraZoomController.ResetPosition();
+        }
     }
 
     private void StartGame()

@@ -625,7 +625,7 @@ public class PlayerController : MonoBehaviour {
 
   public void loseCollectibles(int amount) {
     for (int i = 0; i < Mathf.Min(amount, collectedCollectibles); i++) {
-      Vector3 direction = new Vector3(Random.value / 2 - 1, Random.value / 2 - 1, Random.value / 2 - 1);
+      Vector3 direction = new Vector3(Random.value * 2 - 1, Random.value * 2 - 1, Random.value * 2 - 1);
       direction.Normalize();
       throwCollectibleInternal(direction / 2, CollectibleType.Normal);
     }
@@ -634,7 +634,7 @@ public class PlayerController : MonoBehaviour {
 
   public void loseStoredCollectibles(int amount) {
     for (int i = 0; i < Mathf.Min(amount, storedCollectibles); i++) {
-      Vector3 direction = new Vector3(Random.value / 2 - 1, Random.value / 2 - 1, Random.value / 2 - 1);
+      Vector3 direction = new Vector3(Random.value * 2 - 1, Random.value * 2 - 1, Random.value * 2 - 1);
       direction.Normalize();
       throwCollectibleInternal(direction / 2, CollectibleType.Normal);
     }
@@ -646,7 +646,7 @@ public class PlayerController : MonoBehaviour {
     if (desiredDirection.HasValue) {
       direction = desiredDirection.Value.normalized;
     } else {
-      direction = new Vector3(Random.value/2-1, Random.value/2-1, Random.value/2-1).normalized;
+      direction = new Vector3(Random.value*2-1, Random.value*2-1, Random.value*2-1).normalized;
     }
     var prevDerCollectible = derCollectible;
     throwCollectibleInternal(Vector3.zero, CollectibleType.Der);
@@ -715,7 +715,7 @@ public class PlayerController : MonoBehaviour {
 		  fixedVelocity.y = rigidbody.velocity.y;
       rigidbody.velocity = fixedVelocity;
 
-      float speedOnPlane = rigidbody.velocity.magnitude;
+      float speedOnPlane = new Vector3(rigidbody.velocity.x, 0, rigidbody.velocity.z).magnitude;
 #if UNITY_EDITOR
       DebugExtension.DebugArrow(transform.position, rigidbody.velocity);
 #endif

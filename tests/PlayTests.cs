@@ -59,15 +59,18 @@ public class PlayTests
         Assert.Contains("Dash", Scene.Run("wait 0.1", "press Tackle0", "wait 0.6"));
         Assert.DoesNotContain("Dash", Scene.Run("press Tackle0", "wait 0.1"));
 
-        Scene.Crumball.transform.position = other.transform.position;
+        var crumball = Scene.Crumball;
+        // A second crumball, never dashed off, doesn't end the delay.
+        Object.Instantiate(crumball.gameObject, new Vector3(0, 0.3f, 8), Quaternion.identity);
+        crumball.transform.position = other.transform.position;
         Scene.Run("wait 0.1");
         dasher.HitOtherPlayer(other);
-        Scene.Crumball.transform.position = dasher.transform.position;
-        Scene.Crumball.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        crumball.transform.position = dasher.transform.position;
+        crumball.GetComponent<Rigidbody>().velocity = Vector3.zero;
         Scene.Run("wait 0.5");
-        Assert.False(Scene.Crumball.isCarried);
+        Assert.False(crumball.isCarried);
         Scene.Run("wait 0.6");
-        Assert.True(Scene.Crumball.isCarried);
+        Assert.True(crumball.isCarried);
     }
 
     [Fact]
