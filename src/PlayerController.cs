@@ -209,7 +209,7 @@ public class PlayerController : MonoBehaviour {
 
     // in context of the prefab, this is a child - but
     // we want to access the animator on the object itself
-    animator = playerGraphics.GetComponentInChildren<Animator>(); ;
+    animator = playerGraphics.GetComponentInChildren<Animator>();
 
     SetupJumpForce();
     SetupInputStrings();
@@ -263,8 +263,8 @@ public class PlayerController : MonoBehaviour {
     ownPos.y = 0;
     lookAt.y = 0;
     Vector3 direction = lookAt - ownPos;
-    float angle = Vector3.Angle(new Vector3(0, 0, 1), direction);
-    if(Vector3.Dot(new Vector3(-1,0,0), direction) > 0) {
+    float angle = Vector3.Angle(Vector3.forward, direction);
+    if(Vector3.Dot(Vector3.left, direction) > 0) {
       angle = -angle;
     }
 	playerGraphics.eulerAngles = new Vector3(0, angle, 0);
@@ -446,9 +446,9 @@ public class PlayerController : MonoBehaviour {
     direction.y = 0;
 
     if (otherPlayer.infos.gotHitEffectPrefab) {
-      Vector3 dir = (transform.position + otherPlayer.transform.position) * 0.5f;
+      Vector3 hitPosition = (transform.position + otherPlayer.transform.position) * 0.5f;
       var hitEffect = Instantiate(otherPlayer.infos.gotHitEffectPrefab);
-      hitEffect.transform.position = dir;
+      hitEffect.transform.position = hitPosition;
     }
     otherPlayer.GotHit(direction.normalized);
 
@@ -515,7 +515,7 @@ public class PlayerController : MonoBehaviour {
     derCollectible.timeleft -= deltaTime;
     if (derCollectible.timeleft <= 0.0f) {
       var prevDerCollectible = derCollectible;
-      throwCollectibleInternal(Vector3.zero, PlayerController.CollectibleType.Der);
+      throwCollectibleInternal(Vector3.zero, CollectibleType.Der);
       if (prevDerCollectible != null) {
         prevDerCollectible.GotConsumed();
         animator.SetBool("holdCrum", false);
@@ -642,12 +642,6 @@ public class PlayerController : MonoBehaviour {
   }
 
   public void loseDerCollectible(Vector3? desiredDirection = null) {
-    Vector3 direction;
-    if (desiredDirection.HasValue) {
-      direction = desiredDirection.Value.normalized;
-    } else {
-      direction = new Vector3(Random.value*2-1, Random.value*2-1, Random.value*2-1).normalized;
-    }
     var prevDerCollectible = derCollectible;
     throwCollectibleInternal(Vector3.zero, CollectibleType.Der);
     if (prevDerCollectible != null) {
@@ -662,7 +656,7 @@ public class PlayerController : MonoBehaviour {
     GameObject collectible = null;
     switch (type) {
       case CollectibleType.Normal: {
-        collectible = (GameObject) Instantiate(collectiblePrefab, transform.position, Quaternion.identity);
+        collectible = Instantiate(collectiblePrefab, transform.position, Quaternion.identity);
       }
       break;
 
