@@ -66,9 +66,9 @@ public class CameraPositionInterpolator : MonoBehaviour {
 	void CalculateTargetCameraPosition () {
 		// The camera sits distance back along its own forward axis: identity rotation, focus
 		// (0,0,10) and distance 5 give (0,0,5).
-		Vector3 newTargetCameraPosition = _transform.rotation * new Vector3(0, 0, targetDistance);
+		Vector3 cameraOffset = _transform.rotation * new Vector3(0, 0, targetDistance);
 
-		targetCameraPosition = targetFocusPosition - newTargetCameraPosition;
+		targetCameraPosition = targetFocusPosition - cameraOffset;
 	}
 	public void ResetPosition () {
 		currentCameraPosition = targetCameraPosition;

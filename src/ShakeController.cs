@@ -36,9 +36,7 @@ public class ShakeController : MonoBehaviour
 
     public void shake(float intensity, float speed, float duration)
     {
-        Vector2 v1 = Vector2.one * intensity;
-        Vector2 v2 = Vector2.one * speed;
-        shake(v1, v2, duration);
+        shake(Vector2.one * intensity, Vector2.one * speed, duration);
     }
 
     public void shake(Vector2 intensity, Vector2 speed, float duration)

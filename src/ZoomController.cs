@@ -135,11 +135,10 @@ public class ZoomController : MonoBehaviour {
 
 	private Vector3 CalculateCameraRotatedCenter(float cameraYAngle) {
 		float angleX = _transform.eulerAngles.x * Mathf.Deg2Rad;
-		float angleY = cameraYAngle;
 
 		Vector3 cameraCenterOffset = new Vector3 (0, -Mathf.Sin (angleX), Mathf.Cos (angleX));
-		cameraCenterOffset.x = Mathf.Sin (angleY) * cameraCenterOffset.z;
-		cameraCenterOffset.z = Mathf.Cos (angleY) * cameraCenterOffset.z;
+		cameraCenterOffset.x = Mathf.Sin (cameraYAngle) * cameraCenterOffset.z;
+		cameraCenterOffset.z = Mathf.Cos (cameraYAngle) * cameraCenterOffset.z;
 
 		return _transform.position + cameraCenterOffset / Mathf.Abs (cameraCenterOffset.y) * _transform.position.y;
 	}
