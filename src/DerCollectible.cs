@@ -5,7 +5,6 @@ using System;
 [RequireComponent(typeof(Collider), typeof(Rigidbody))]
 public class DerCollectible : Collectible
 {
-    // Crumballs update
     private Rigidbody rigidbody;
     private Collider collider;
     private float initialTime;
@@ -83,7 +82,6 @@ public class DerCollectible : Collectible
 
     void Awake()
     {
-        // Crumballs
         rigidbody = GetComponent<Rigidbody>();
         collider = GetComponent<Collider>();
         if (crumbParticleSystem)
@@ -103,7 +101,6 @@ public class DerCollectible : Collectible
     {
         setupGraphics();
 
-        // Crumballs
         if (startPosition == Vector3.zero)
         {
             startPosition = transform.position;
@@ -161,7 +158,6 @@ public class DerCollectible : Collectible
 
     private void DoInternalRespawning()
     {
-        // Crumballs
         if (randomPositionGetter != null)
         {
             Vector3 randomPosition = randomPositionGetter();
@@ -182,7 +178,6 @@ public class DerCollectible : Collectible
 
     public void GotGrabbed()
     {
-        // Crumballs
         isCarried = true;
 
         // Kinematic with collider off so the carrier moves it without physics interference or
@@ -219,7 +214,6 @@ public class DerCollectible : Collectible
 
     public void GotDropped(bool droppedAfterDeath, Vector3? direction = null)
     {
-        // Crumballs
         isCarried = false;
 
         rigidbody.isKinematic = false;
@@ -280,7 +274,6 @@ public class DerCollectible : Collectible
 
     public void GotConsumed()
     {
-        // Crumballs
         PlayDisappearEfect();
 
         // Runs on the Game because this object is deactivated inside DelayedRespawn, and a
@@ -294,7 +287,6 @@ public class DerCollectible : Collectible
 
     private void PlayDisappearEfect()
     {
-        // Crumballs
         if (disappearEffectPrefab != null)
         {
             GameObject obj = GameObject.Instantiate(disappearEffectPrefab);
@@ -304,7 +296,6 @@ public class DerCollectible : Collectible
 
     private void PlaySpawnEffect()
     {
-        // Crumballs
         if (spawnEffectPrefab)
         {
             GameObject obj = GameObject.Instantiate(spawnEffectPrefab);
@@ -322,7 +313,6 @@ public class DerCollectible : Collectible
 
     private void PlaySound(AudioClip clip)
     {
-        // Crumballs
         if (clip != null && audioSource != null)
         {
             audioSource.PlayOneShot(clip);
